@@ -155,10 +155,7 @@ namespace InstallHelper
 
         private static void UninstallLegacyVersion()
         {
-            // On a 64-bit OS a 32-bit installer writes its uninstall entry under WOW6432Node, so
-            // the key path has to include it there.
-            string wow6432Node = Environment.Is64BitOperatingSystem ? @"\WOW6432Node" : string.Empty;
-            string uninstallKey = @"HKEY_LOCAL_MACHINE\SOFTWARE" + wow6432Node + @"\Microsoft\Windows\CurrentVersion\Uninstall\Print Distributor 3_is1";
+            string uninstallKey = Settings.LegacyUninstallKey;
             string installLocation = Registry.GetValue(uninstallKey, "InstallLocation", null) as string;
             if(installLocation == null)
             {

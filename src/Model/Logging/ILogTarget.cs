@@ -1,0 +1,7 @@
+namespace Model.Logging
+{
+    public interface ILogTarget
+    {
+        void Write(string level, string message);
+    }
+}

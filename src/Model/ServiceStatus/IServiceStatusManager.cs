@@ -1,0 +1,7 @@
+namespace Model.ServiceStatus
+{
+    public interface IServiceStatusManager
+    {
+        bool IsRunning();
+    }
+}
