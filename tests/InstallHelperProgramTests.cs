@@ -20,6 +20,7 @@ namespace InstallHelper.Tests
             Directory.Delete(dir, true);
             File.Delete(Paths.ConfigFile);
             File.Delete(Paths.LegacyConfigFile);
+            File.Delete(Paths.InstallLogFile);
             foreach (string key in new[] { Service, Settings.LegacyUninstallKey, Settings.Key, Printer + "A1", Printer + "A2", Printer + "B1", Printer + "B2" })
             {
                 Registry.LocalMachine.DeleteSubKeyTree(key.Substring(19), false);
