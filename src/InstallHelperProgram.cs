@@ -187,7 +187,7 @@ namespace InstallHelper
                 
                 legacyService.Kill();
                 
-                // Kill only requests termination; waiting up to 30*1000 ms makes sure the process
+                // Kill only requests termination; waiting up to 30 seconds makes sure the process
                 // is really gone before its executable is deleted.
                 if(!legacyService.WaitForExit(30*1000))
                 {
@@ -196,7 +196,7 @@ namespace InstallHelper
             }
 
             // Deleting the executable only succeeds once the legacy service process has released
-            // it, so this retries up to 10 times with 1000 between tries in case the handle
+            // it, so this retries up to 10 times, a second apart, in case the handle
             // outlives the stop or kill.
             Retryable.Retry(10, 1000, () => File.Delete(Path.Combine(installLocation, "pd3service.exe")));
  
@@ -222,7 +222,7 @@ namespace InstallHelper
             Logger.LogInfo("Stopping service");
             ServiceStatusManagerFactory.GetServiceControl().Stop();
             // Stop only sends the request, so this polls the service state until it reports
-            // SERVICE_STOPPED, bounded by 30000.
+            // SERVICE_STOPPED, for up to 30 seconds.
             PollingHelper.Wait(30000, 10, () => WindowsServiceInstaller.Status().dwCurrentState == obnovel.winsvc.Enumerations.SERVICE_STATE.SERVICE_STOPPED);
             Logger.LogInfo("Service Stopped");
         }
